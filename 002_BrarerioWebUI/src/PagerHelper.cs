@@ -213,7 +213,7 @@ namespace Brarerio.Web.UI
 
             // u is the zero-based group of ten holding the last page; l is the group of the
             // current page.
-            int u = PageCount / 10;
+            int u = (PageCount - 1) / 10;
             int l = (CurrentPageIndex - 1) / 10;
             // s and e bound the current group, for example page 23 gives l = 2, s = 21, e = 31, so
             // pages 21 to 30 are shown.
@@ -250,7 +250,7 @@ namespace Brarerio.Web.UI
                 writer.RenderEndTag();
             }
             // The trailing "..." is shown only when a later group exists and goes to its first
-            // page e. With exactly 20 pages, u is 2, so on pages 11 to 20 it points to page 21.
+            // page e.
             if (PageCount > 10 && l < u)
             {
                 writer.AddAttribute(HtmlTextWriterAttribute.Href, getHrefstring(e));
