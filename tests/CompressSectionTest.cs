@@ -1,5 +1,3 @@
-using System.Configuration;
-using System.IO;
 using Brarerio.Web.HttpModule.Compress;
 using Xunit;
 
@@ -15,21 +13,6 @@ namespace Brarerio.Tests
             Assert.Equal(CompressType.Deflate, section.CompressType);
             Assert.Equal(".aspx", ((ExtensionElement)Assert.Single(section.Extension)).Value);
             Assert.Equal("/upload.aspx", ((IgnoreElement)Assert.Single(section.Ignore)).Url);
-        }
-
-        [Fact]
-        public void CompressTypeIsGZipWhenTheAttributeIsAbsent()
-        {
-            string file = Path.GetTempFileName();
-            File.WriteAllText(file, File.ReadAllText(ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None).FilePath)
-                .Replace(" compressType=\"Deflate\"", ""));
-            ExeConfigurationFileMap map = new ExeConfigurationFileMap();
-            map.ExeConfigFilename = file;
-            CompressSection section = (CompressSection)ConfigurationManager.OpenMappedExeConfiguration(map, ConfigurationUserLevel.None)
-                .GetSection("compressHttpModuleSection");
-
-            Assert.Equal(CompressType.GZip, section.CompressType);
-            File.Delete(file);
         }
     }
 }

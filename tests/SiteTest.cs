@@ -111,6 +111,8 @@ namespace Brarerio.Tests
             Assert.Contains("第3/20页", page);
             Assert.Contains("<a href=\"/Default.aspx?page=4&amp;x=1\">", page);
             Assert.Contains("var startUrlString='/Default.aspx?page=';var endUrlString='&x=1';", page);
+            // A page past the last is brought back to the last.
+            Assert.Contains("第20/20页", Get("/Default.aspx?page=99"));
         }
 
         [Fact]
@@ -125,6 +127,10 @@ namespace Brarerio.Tests
             page = PostBack("__EVENTTARGET", "list", "__EVENTARGUMENT", "", "list_input", "2");
             Assert.Contains("第2/3页，每页10条，共25条", page);
             Assert.Contains("item11<", page);
+
+            // An argument that is no number leaves the page as it was.
+            page = PostBack("__EVENTTARGET", "list", "__EVENTARGUMENT", "x");
+            Assert.Contains("第1/3页，每页10条，共25条", page);
         }
 
         [Fact]
