@@ -1,8 +1,8 @@
 #!/usr/bin/env bash
 # Runs NorteRio's DBInstaller as an installer host would, against the stand-ins in stubs/: starts
 # PostgreSQL and the SQL Server stand-in, makes the target folder (a copy of example/ with the AJAX
-# installer stand-in) and runs the installer host stand-in under xvfb-run, since a failure shows a
-# message box. "bash install.sh /u" uninstalls.
+# installer stand-in) and runs the installer host stand-in on $DISPLAY, or under xvfb-run when it is
+# unset, since a failure shows a message box. "bash install.sh /u" uninstalls.
 # Settings: SQLSERVER_PORT (14330), TARGETDIR (/tmp/norterio-site), SQL_USER (sa), SQL_PWD.
 set -euo pipefail
 cd "$(dirname "$0")"
@@ -28,5 +28,6 @@ if [ "${1:-}" != /u ]; then
     cp -r example "$target"
     cp "stubs/Ajax 2.0.msi" "$target/"
 fi
-xvfb-run -a mono stubs/InstallHost/bin/Release/net48/InstallHost.exe 003_NorteRio/bin/Release/net48/NorteRio.dll "$@" \
+if [ -n "${DISPLAY:-}" ]; then xvfb=(); else xvfb=(xvfb-run -a); fi
+"${xvfb[@]}" mono stubs/InstallHost/bin/Release/net48/InstallHost.exe 003_NorteRio/bin/Release/net48/NorteRio.dll "$@" \
     "/server=127.0.0.1,$port" "/user=$user" "/pwd=$pwd" "/targetdir=$target"

@@ -7,7 +7,7 @@ namespace Brarerio.Tests
 {
     public class InstallTest
     {
-        private static string Run(string file, string arguments, string targetDir)
+        private static string Run(string file, string arguments, string targetDir, int exitCode = 0)
         {
             ProcessStartInfo start = new ProcessStartInfo(file, arguments);
             start.UseShellExecute = false;
@@ -18,7 +18,7 @@ namespace Brarerio.Tests
             {
                 string output = process.StandardOutput.ReadToEnd();
                 process.WaitForExit();
-                Assert.True(process.ExitCode == 0, output);
+                Assert.True(process.ExitCode == exitCode, output);
                 return output;
             }
         }
@@ -39,6 +39,10 @@ namespace Brarerio.Tests
                 File.ReadAllText(Path.Combine(target, "web.config")));
             Assert.True(File.Exists(Path.Combine(target, "Ajax 2.0.msi.log")));
             Assert.Equal("hxjdatabasename", Psql("SELECT datname FROM pg_database WHERE datname = 'hxjdatabasename'"));
+
+            // A second install finds the database there: the message box is shown, its OK clicked
+            // (each second while the display lasts), and the install fails.
+            Run("xvfb-run", "-a bash -c \"(while xdotool getmouselocation > /dev/null 2>&1; do xdotool search --name '^OK$' mousemove --window %1 10 10 click 1; sleep 1; done &); bash install.sh\"", target, 1);
         }
     }
 }

@@ -398,9 +398,6 @@ namespace Brarerio.Web.UI
                     this.inputPageIndex = pageIndex;
                 }
             }
-            // Asks the page to call RaisePostBackEvent even when the postback was not raised by
-            // this control, so a jump box change still pages.
-            Page.RegisterRequiresRaiseEvent(this);
             // Returning false means RaisePostDataChangedEvent is never called.
             return false;
         }

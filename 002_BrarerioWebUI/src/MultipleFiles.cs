@@ -64,7 +64,10 @@ namespace Brarerio.Web.UI
         protected override void OnPreRender(EventArgs e)
         {
             if (this.MaxFileNumbers == 0)
+            {
+                base.OnPreRender(e);
                 return;
+            }
 
             // Remove first so the form ends up with exactly one enctype; without
             // multipart/form-data the browser posts file names only, not file contents.

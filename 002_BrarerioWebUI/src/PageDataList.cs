@@ -453,8 +453,8 @@ namespace Brarerio.Web.UI
 		
 		/// <summary>
 		/// Only keeps the posted value if it parses to a page between 1 and PageCount. With 3
-		/// pages, "2" is kept, while "0", "7" and "abc" are dropped. It always registers for
-		/// RaisePostBackEvent and returns false, so RaisePostDataChangedEvent is never needed.
+		/// pages, "2" is kept, while "0", "7" and "abc" are dropped. It returns false, so
+		/// RaisePostDataChangedEvent is never needed.
 		/// </summary>
 		public bool LoadPostData(string postDataKey, NameValueCollection postCollection)
 		{
@@ -466,7 +466,6 @@ namespace Brarerio.Web.UI
                 if (value > 0 && value <= this.PageCount)
                     this.inputPageIndex = var;
             }
-            this.Page.RegisterRequiresRaiseEvent(this);
             return false;
 		}
 

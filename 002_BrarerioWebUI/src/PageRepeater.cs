@@ -359,8 +359,7 @@ namespace Brarerio.Web.UI
 
 		
 		/// <summary>
-		/// Accepts only a posted page between 1 and PageCount, then registers for
-		/// RaisePostBackEvent and returns false.
+		/// Accepts only a posted page between 1 and PageCount, then returns false.
 		/// </summary>
 		public bool LoadPostData(string postDataKey, NameValueCollection postCollection)
 		{
@@ -372,7 +371,6 @@ namespace Brarerio.Web.UI
                 if (value > 0 && value <= this.PageCount)
                     this.inputPageIndex = var;
             }
-            this.Page.RegisterRequiresRaiseEvent(this);
             return false;
 		}
 

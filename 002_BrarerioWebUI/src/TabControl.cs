@@ -107,14 +107,26 @@ namespace Brarerio.Web.UI
             {
                 int m = 0;
                 // The client keeps the chosen tab in the hidden field registered in OnPreRender.
-                // Reading it during Init restores the selection on postback before ViewState
-                // loads.
+                // Reading it during Init restores the selection on postback; LoadViewState reads
+                // it again when ViewState has an index of its own.
                 if (int.TryParse(Page.Request.Form[ClientID + "hidden"], out m))
                 {
                     if (m >= 0)
                         TabSelectedIndex = m;
                 }
             }
+        }
+
+        /// <summary>
+        /// ViewState loads after Init and would put back the index saved on the last request, so
+        /// the tab chosen in the browser is read again over it.
+        /// </summary>
+        protected override void LoadViewState(object savedState)
+        {
+            base.LoadViewState(savedState);
+            int m = 0;
+            if (int.TryParse(Page.Request.Form[ClientID + "hidden"], out m) && m >= 0)
+                TabSelectedIndex = m;
         }
 
         /// <summary>

@@ -47,13 +47,15 @@ namespace NorteRio
             string configuration = File.ReadAllText(configPath).Replace("#constring#", GetConnectionString("hxjdatabasename"));
             File.WriteAllText(configPath, configuration);
 
-            var start = new Process();
-            start.StartInfo.FileName = System.IO.Path.Combine(Context.Parameters["targetdir"].ToString(), "Ajax 2.0.msi");
-            start.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
-            // The process start blocks here until the bundled MSI exits. Its exit code is not
-            // checked, so a failed Ajax install does not stop setup.
-            start.Start();
-            start.WaitForExit();
+            using (var start = new Process())
+            {
+                start.StartInfo.FileName = System.IO.Path.Combine(Context.Parameters["targetdir"].ToString(), "Ajax 2.0.msi");
+                start.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
+                // The process start blocks here until the bundled MSI exits. Its exit code is not
+                // checked, so a failed Ajax install does not stop setup.
+                start.Start();
+                start.WaitForExit();
+            }
         }
 
         public override void Install(System.Collections.IDictionary stateSaver)
@@ -72,8 +74,10 @@ namespace NorteRio
             catch (Exception e) {
                 MessageBox.Show("数据库安装失败！\n数据库配置有误,请正确配置信息!\n" + e.Message, "出错啦！");
                 // Any failure opening the connection or running the script shows the error to the
-                // operator and then rolls back with this install's saved state.
+                // operator, rolls back with this install's saved state and fails the install, so
+                // the installer host does not commit it.
                 Rollback(stateSaver);
+                throw;
             }
         }
 
