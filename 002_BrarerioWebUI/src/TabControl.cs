@@ -105,14 +105,14 @@ namespace Brarerio.Web.UI
             base.OnInit(e);
             if (DesignMode == false)
             {
-                int m = 0;
+                int index = 0;
                 // The client keeps the chosen tab in the hidden field registered in OnPreRender.
                 // Reading it during Init restores the selection on postback; LoadViewState reads
                 // it again when ViewState has an index of its own.
-                if (int.TryParse(Page.Request.Form[ClientID + "hidden"], out m))
+                if (int.TryParse(Page.Request.Form[ClientID + "hidden"], out index))
                 {
-                    if (m >= 0)
-                        TabSelectedIndex = m;
+                    if (index >= 0)
+                        TabSelectedIndex = index;
                 }
             }
         }
@@ -124,9 +124,9 @@ namespace Brarerio.Web.UI
         protected override void LoadViewState(object savedState)
         {
             base.LoadViewState(savedState);
-            int m = 0;
-            if (int.TryParse(Page.Request.Form[ClientID + "hidden"], out m) && m >= 0)
-                TabSelectedIndex = m;
+            int index = 0;
+            if (int.TryParse(Page.Request.Form[ClientID + "hidden"], out index) && index >= 0)
+                TabSelectedIndex = index;
         }
 
         /// <summary>
@@ -210,7 +210,7 @@ namespace Brarerio.Web.UI
         /// <param name="writer">System.Web.UI.HtmlTextWriter是one of the Render methods.</param>
         protected override void RenderContents(HtmlTextWriter writer)
         {
-            int Count = TabItems.Count;
+            int count = TabItems.Count;
             if (!String.IsNullOrEmpty(HeaderCssClass))
             {
                 writer.AddAttribute(HtmlTextWriterAttribute.Class, HeaderCssClass);
@@ -222,13 +222,13 @@ namespace Brarerio.Web.UI
             writer.AddAttribute(HtmlTextWriterAttribute.Id, ClientID + "header");
             writer.RenderBeginTag(HtmlTextWriterTag.Div);
             writer.RenderBeginTag(HtmlTextWriterTag.Ul);
-            for (int num2 = 0; num2 < Count; num2++)
+            for (int i = 0; i < count; i++)
             {
                 // Attributes added to the writer apply to the next RenderBeginTag, so they must be
                 // added before the li tag is opened.
-                if (num2 == TabSelectedIndex)
+                if (i == TabSelectedIndex)
                     writer.AddAttribute(HtmlTextWriterAttribute.Class, "current");
-                if (TabItems[num2].Visible == false)
+                if (TabItems[i].Visible == false)
                 {
                     writer.AddStyleAttribute(HtmlTextWriterStyle.Display, "none");
                 }
@@ -236,27 +236,27 @@ namespace Brarerio.Web.UI
                 writer.AddAttribute(HtmlTextWriterAttribute.Href, "javascript:void(0)");
                 // The header index passed to htabs matches the "Content" + index div id, so each
                 // header stays paired with its content panel.
-                writer.AddAttribute(HtmlTextWriterAttribute.Onclick, "htabs('" + ClientID + "'," + num2.ToString() + ")");
-                writer.AddAttribute(HtmlTextWriterAttribute.Title, TabItems[num2].ToolTip);
+                writer.AddAttribute(HtmlTextWriterAttribute.Onclick, "htabs('" + ClientID + "'," + i.ToString() + ")");
+                writer.AddAttribute(HtmlTextWriterAttribute.Title, TabItems[i].ToolTip);
                 writer.RenderBeginTag(HtmlTextWriterTag.A);
                 // Text is written without HTML encoding.
-                writer.Write(TabItems[num2].Text);
+                writer.Write(TabItems[i].Text);
                 writer.RenderEndTag();
                 writer.RenderEndTag();
             }
             writer.RenderEndTag();
             writer.RenderEndTag();
-            for (int num3 = 0; num3 < Count; num3++)
+            for (int i = 0; i < count; i++)
             {
-                if (num3 != TabSelectedIndex)
+                if (i != TabSelectedIndex)
                 {
                     // Every panel is rendered, and those not selected are only hidden, so
                     // switching tabs on the client needs no postback.
                     writer.AddStyleAttribute(HtmlTextWriterStyle.Display, "none");
                 }
-                writer.AddAttribute(HtmlTextWriterAttribute.Id, ClientID + "Content" + num3.ToString());
+                writer.AddAttribute(HtmlTextWriterAttribute.Id, ClientID + "Content" + i.ToString());
                 writer.RenderBeginTag(HtmlTextWriterTag.Div);
-                TabItems[num3].RenderControl(writer);
+                TabItems[i].RenderControl(writer);
                 writer.RenderEndTag();
             }
         }

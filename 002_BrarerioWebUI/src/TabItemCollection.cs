@@ -15,7 +15,7 @@ namespace Brarerio.Web.UI
         /// <summary>
         /// 实例化
         /// </summary>
-        /// <param name="owner">TabStrip</param>
+        /// <param name="owner">TabControl</param>
 		public TabItemCollection(Control owner)
 		: base(owner) { }
 		
@@ -59,7 +59,7 @@ namespace Brarerio.Web.UI
 			if (! (value is TabItem)) {
 				throw new System.ArgumentException("您设置的控件必须是TabItem服务器端控件");
 			}
-			base.Remove((Control)value);
+			base.Remove(value);
 		}
 		
 		/// <summary>
