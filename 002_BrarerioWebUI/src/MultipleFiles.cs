@@ -81,11 +81,11 @@ namespace Brarerio.Web.UI
                 StringBuilder js = new StringBuilder(256);
                 js.AppendLine();
                 int i = this.FileNumbers;
-        int max = this.MaxFileNumbers;
+                int max = this.MaxFileNumbers;
                 // The starting field count is clamped to the limit, the same way Render clamps it,
                 // so the script's counters match the fields actually rendered.
                 if (max > 0 && i > max)
-            i = max;
+                    i = max;
                 if (i > 0)
                 {
                     js.Append("var ");
@@ -98,8 +98,8 @@ namespace Brarerio.Web.UI
                 {
                     js.Append("var ");
                     js.Append(this.ClientID);
-          // This branch is unreachable because FileNumbers is always at least 1.
-          js.Append("filenumber = 1");
+                    // This branch is unreachable because FileNumbers is always at least 1.
+                    js.Append("filenumber = 1");
                 }
                 // filenumber only grows and is used to build unique element ids, while totalnumber
                 // counts live fields and drops on delete. Example: start 3, add one, delete one
@@ -192,7 +192,7 @@ namespace Brarerio.Web.UI
                 Page.ClientScript.RegisterStartupScript(typeof(string),
                     this.ClientID, js.ToString(), true);
             }
-      base.OnPreRender(e);
+            base.OnPreRender(e);
         }
 
         /// <summary>
@@ -212,39 +212,39 @@ namespace Brarerio.Web.UI
             // i-1 get numeric suffixes and cancel buttons, so i fields are rendered in all.
             // Example: i = 3 gives mf, mf1 and mf2.
             if (max > 0 && i > max)
-        i = max;
+                i = max;
             if (max == 1)
             {
                 writer.Write("<input id=\"" + this.ClientID + "mf\" type=\"file\" name=\""
                     + this.ClientID + "mf\" style=\"height: 20px\" />");
                 return;
             }
-            StringBuilder js = new StringBuilder(256);
-            js.Append("<div id=\"");
-            js.Append(this.ClientID);
-            js.Append("\">");
-            js.Append("<input id=\"");
-            js.Append(this.ClientID);
-            js.Append("mf\" type=\"file\" name=\"");
-            js.Append(this.ClientID);
-            js.Append("mf\" style=\"height: 20px\" />");
-            js.Append("<input id=\"");
-            js.Append(this.ClientID);
-            js.Append("btnAdd\" type=\"button\" value=\"添加\" onclick=\"");
-            js.Append(this.ClientID);
-            js.Append("addFile();\" style=\"height: 20px\" /><br />");
+            StringBuilder html = new StringBuilder(256);
+            html.Append("<div id=\"");
+            html.Append(this.ClientID);
+            html.Append("\">");
+            html.Append("<input id=\"");
+            html.Append(this.ClientID);
+            html.Append("mf\" type=\"file\" name=\"");
+            html.Append(this.ClientID);
+            html.Append("mf\" style=\"height: 20px\" />");
+            html.Append("<input id=\"");
+            html.Append(this.ClientID);
+            html.Append("btnAdd\" type=\"button\" value=\"添加\" onclick=\"");
+            html.Append(this.ClientID);
+            html.Append("addFile();\" style=\"height: 20px\" /><br />");
             for (int n = 1; n < i; n++)
             {
-                js.Append("<input id=\"" + this.ClientID + "mf" + n.ToString()
+                html.Append("<input id=\"" + this.ClientID + "mf" + n.ToString()
                     + "\" type=\"file\" name=\"" + this.ClientID + "mf"
                     + n.ToString() + "\" style=\"height: 20px\" />");
-                js.Append("<input type=\"button\" id=\"" + this.ClientID + "delmf" + n.ToString() + "\"  onclick=\""
+                html.Append("<input type=\"button\" id=\"" + this.ClientID + "delmf" + n.ToString() + "\"  onclick=\""
                     + this.ClientID + "delFile('" + n.ToString()
                     + "');\"  value=\"取消\" style=\"height: 20px\"  /><br id=\"" + this.ClientID + "mfbr"
                     + n.ToString() + "\">");
             }
-            js.Append("</div>");
-            writer.Write(js.ToString());
+            html.Append("</div>");
+            writer.Write(html.ToString());
         }
     }
 }
