@@ -264,10 +264,9 @@ namespace Brarerio.Web.UI
            clientscriptString.Append("=new Marquee(\"");
            clientscriptString.Append(this.ClientID);
            clientscriptString.Append("\",");
-           // For an enum backed by int, GetHashCode returns the underlying value, so the script
-           // receives Top=0, Bottom=1, Left=2, Right=3. Reordering the enum members changes the
-           // numbers the client sees.
-           clientscriptString.Append(Direction.GetHashCode().ToString());
+           // The script receives the enum's value: Top=0, Bottom=1, Left=2, Right=3. Reordering
+           // the enum members changes the numbers the client sees.
+           clientscriptString.Append(((int)Direction).ToString());
            clientscriptString.Append(",");
            clientscriptString.Append(Step.ToString());
            clientscriptString.AppendLine(");");
