@@ -117,7 +117,7 @@ namespace Brarerio.Web.UI
                 {
                     // Rounds up so a partial last page counts, for example 25 records at 10 per
                     // page gives 3 pages.
-                    return (int)Math.Ceiling((double)this.RecordCount / (double)this.PageSize);
+                    return (int)Math.Ceiling((double)this.RecordCount / this.PageSize);
                 }
             }
         }

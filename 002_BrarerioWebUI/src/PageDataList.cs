@@ -93,7 +93,7 @@ namespace Brarerio.Web.UI
 				//因关联的数据不一定是绑定后才初始化，所以这里不能依赖于数据绑定事件.
                 if (this.RecordCount == 0)
 					return 1;
-				return (int) Math.Ceiling((double)this.RecordCount/(double)this.PageSize);
+				return (int) Math.Ceiling((double)this.RecordCount/this.PageSize);
 			}
 		}
 		
