@@ -363,13 +363,13 @@ namespace Brarerio.Web.UI
 		/// </summary>
 		public bool LoadPostData(string postDataKey, NameValueCollection postCollection)
 		{
-            string var = postCollection[this.UniqueID + "_input"];
-            if (!string.IsNullOrEmpty(var))
+            string pageIndex = postCollection[this.UniqueID + "_input"];
+            if (!string.IsNullOrEmpty(pageIndex))
             {
                 int value=0;
-                int.TryParse(var, out value);
+                int.TryParse(pageIndex, out value);
                 if (value > 0 && value <= this.PageCount)
-                    this.inputPageIndex = var;
+                    this.inputPageIndex = pageIndex;
             }
             return false;
 		}
