@@ -211,25 +211,25 @@ namespace Brarerio.Web.UI
             writer.Write("<");
             writer.RenderEndTag();
 
-            // u is the zero-based group of ten holding the last page; l is the group of the
-            // current page.
-            int u = (PageCount - 1) / 10;
-            int l = (CurrentPageIndex - 1) / 10;
-            // s and e bound the current group, for example page 23 gives l = 2, s = 21, e = 31, so
-            // pages 21 to 30 are shown.
-            int s = l * 10 + 1;
-            int e = s + 10;
+            // lastGroup is the zero-based group of ten holding the last page; group is the group of
+            // the current page.
+            int lastGroup = (PageCount - 1) / 10;
+            int group = (CurrentPageIndex - 1) / 10;
+            // start and end bound the current group, for example page 23 gives group = 2,
+            // start = 21, end = 31, so pages 21 to 30 are shown.
+            int start = group * 10 + 1;
+            int end = start + 10;
             if (CurrentPageIndex > 10)
             {
                 // The leading "..." goes to the last page of the previous group, for example 20
                 // when on page 23.
-                writer.AddAttribute(HtmlTextWriterAttribute.Href, getHrefstring(s - 1));
+                writer.AddAttribute(HtmlTextWriterAttribute.Href, getHrefstring(start - 1));
                 writer.RenderBeginTag(HtmlTextWriterTag.A);
                 writer.Write("...");
                 writer.RenderEndTag();
             }
 
-            for (int i = s; i < e; i++)
+            for (int i = start; i < end; i++)
             {
                 // Stops the last group at PageCount, for example 23 pages shows 21 to 23.
                 if (i > PageCount)
@@ -250,10 +250,10 @@ namespace Brarerio.Web.UI
                 writer.RenderEndTag();
             }
             // The trailing "..." is shown only when a later group exists and goes to its first
-            // page e.
-            if (PageCount > 10 && l < u)
+            // page end.
+            if (PageCount > 10 && group < lastGroup)
             {
-                writer.AddAttribute(HtmlTextWriterAttribute.Href, getHrefstring(e));
+                writer.AddAttribute(HtmlTextWriterAttribute.Href, getHrefstring(end));
                 writer.RenderBeginTag(HtmlTextWriterTag.A);
                 writer.Write("...");
                 writer.RenderEndTag();
@@ -398,10 +398,10 @@ namespace Brarerio.Web.UI
                         }
                         else
                         {
-                            int IndexEQ = CurrentPathAndQuery.IndexOf('?');
+                            int queryIndex = CurrentPathAndQuery.IndexOf('?');
                             // A query that already exists gets "&name=" added; otherwise "?name="
                             // starts one.
-                            if (IndexEQ > 0 && IndexEQ != CurrentPathAndQuery.Length)
+                            if (queryIndex > 0 && queryIndex != CurrentPathAndQuery.Length)
                             {
                                 startUrlString = CurrentPathAndQuery + "&" + UrlPageIndexName + "=";
                             }
