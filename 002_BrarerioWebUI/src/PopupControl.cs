@@ -115,13 +115,13 @@ namespace Brarerio.Web.UI
         public bool HtmlEncode
         {
             get {
-                object text = ViewState["_HtmlEncode.Brarerio.Web.UI.PopupControl"];
-                if(text == null)
+                object obj = ViewState["_HtmlEncode.Brarerio.Web.UI.PopupControl"];
+                if(obj == null)
                 {
                     return true;
                 }
                 else
-                {return bool.Parse(text.ToString());}
+                {return bool.Parse(obj.ToString());}
             }
             set { ViewState["_HtmlEncode.Brarerio.Web.UI.PopupControl"]= value; }
         }
@@ -238,14 +238,14 @@ namespace Brarerio.Web.UI
             }
             get
             {
-                object text = ViewState["_Lock.Brarerio.Web.UI.PopupControl"];
-                if (text == null)
+                object obj = ViewState["_Lock.Brarerio.Web.UI.PopupControl"];
+                if (obj == null)
                 {
                     return false;
                 }
                 else
                 {
-                    return bool.Parse(text.ToString());
+                    return bool.Parse(obj.ToString());
                 }
             }
         }
@@ -263,13 +263,13 @@ namespace Brarerio.Web.UI
             }
             get
             {
-                object text = ViewState["_Over.Brarerio.Web.UI.PopupControl"];
-                if (text==null)
+                object obj = ViewState["_Over.Brarerio.Web.UI.PopupControl"];
+                if (obj==null)
                 {
                     return true;
                 }
                 else {
-                    return bool.Parse(text.ToString());
+                    return bool.Parse(obj.ToString());
                 }
             }
         }
@@ -285,14 +285,14 @@ namespace Brarerio.Web.UI
                 ViewState["_IsCenter.Brarerio.Web.UI.PopupControl"]=value;
             }
             get {
-                object text=ViewState["_IsCenter.Brarerio.Web.UI.PopupControl"];
-                if(text==null)
+                object obj=ViewState["_IsCenter.Brarerio.Web.UI.PopupControl"];
+                if(obj==null)
                 {
                     return true;
                 }
                 else
                 {
-                 return bool.Parse(text.ToString());
+                 return bool.Parse(obj.ToString());
                 }
 
             }
@@ -309,14 +309,14 @@ namespace Brarerio.Web.UI
             set {
                 ViewState["_ShowCloseButton.Brarerio.Web.UI.PopupControl"]=value; }
             get {
-                object text=ViewState["_ShowCloseButton.Brarerio.Web.UI.PopupControl"];
-                if(text==null)
+                object obj=ViewState["_ShowCloseButton.Brarerio.Web.UI.PopupControl"];
+                if(obj==null)
                 {
                     return true;
                 }
                 else
                 {
-                    return bool.Parse(text.ToString());
+                    return bool.Parse(obj.ToString());
                 }
             }
         }
@@ -331,13 +331,13 @@ namespace Brarerio.Web.UI
             // The getter's default is false, which matches DefaultValue(false).
             set{ViewState["_ShowOkButton.Brarerio.Web.UI.PopupControl"]=value;}
             get{
-                object text=ViewState["_ShowOkButton.Brarerio.Web.UI.PopupControl"];
-                if(text==null)
+                object obj=ViewState["_ShowOkButton.Brarerio.Web.UI.PopupControl"];
+                if(obj==null)
                 {
                     return false;
                 }
                 else
-                {return bool.Parse(text.ToString());}
+                {return bool.Parse(obj.ToString());}
             }
         }
         /// <summary>
@@ -350,14 +350,14 @@ namespace Brarerio.Web.UI
         {
             set {ViewState["_ShowCancelButton.Brarerio.Web.UI.PopupControl"]=value;}
             get {
-                object text = ViewState["_ShowCancelButton.Brarerio.Web.UI.PopupControl"];
-                if (text == null)
+                object obj = ViewState["_ShowCancelButton.Brarerio.Web.UI.PopupControl"];
+                if (obj == null)
                 {
                     return false;
                 }
                 else
                 {
-                    return bool.Parse(text.ToString());
+                    return bool.Parse(obj.ToString());
                 }
             }
         }
