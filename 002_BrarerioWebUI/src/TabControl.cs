@@ -207,7 +207,7 @@ namespace Brarerio.Web.UI
         /// <summary>
         /// 呈现内容
         /// </summary>
-        /// <param name="writer">System.Web.UI.HtmlTextWriter是one of the Render methods.</param>
+        /// <param name="writer">System.Web.UI.HtmlTextWriter。</param>
         protected override void RenderContents(HtmlTextWriter writer)
         {
             int count = TabItems.Count;
