@@ -162,13 +162,13 @@ namespace Brarerio.Web.UI
 
                     // Extensions are split on commas with no trimming, so "jpg, png" yields " png"
                     // with a leading space.
-                    string[] array = exts.Split(',');
+                    string[] extensions = exts.Split(',');
 
-                    foreach (var a in array)
+                    foreach (var extension in extensions)
                     {
                         sd2.Append(",");
                         sd2.Append("\"");
-                        sd2.Append(a);
+                        sd2.Append(extension);
                         sd2.Append("\"");
                     }
                     // Every item is preceded by a comma; Substring(1) removes the first one, for
